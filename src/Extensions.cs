@@ -1,0 +1,38 @@
+namespace WelleNex
+{
+    public static class Extensions
+    {
+        public static void BeginDraw(this Corel.Interop.VGCore.Application app, bool commandGroup = true, bool optimization = true,
+            bool enableEvents = false, bool preservSeletion = true)
+        {
+            if (app.ActiveDocument != null)
+            {
+                if( commandGroup )
+                {
+                    app.ActiveDocument.BeginCommandGroup();
+                }
+
+                if( preservSeletion )
+                {
+                    app.ActiveDocument.PreserveSelection = preservSeletion;
+                }
+            }
+
+            app.Optimization = optimization;
+            app.EventsEnabled = enableEvents;
+        }
+
+        public static void EndDraw(this Corel.Interop.VGCore.Application app)
+        {
+            if( app.ActiveDocument != null)
+            {
+                app.ActiveDocument.EndCommandGroup();
+                app.ActiveDocument.PreserveSelection = false;
+            }
+
+            app.Optimization = false;
+            app.EventsEnabled = true;
+            app.Refresh();
+        }
+    }
+}
