@@ -309,6 +309,7 @@ namespace WelleNex
                 m_ScalDebugLog.LogMessage("Init Menus");
             }
             menuItemHelp.AddHandler(MenuItem.ClickEvent, new RoutedEventHandler(OnHelp));
+            menuItemSupport.AddHandler(MenuItem.ClickEvent, new RoutedEventHandler(OnSupport));
 
             menuItemSendToScal5.AddHandler(MenuItem.ClickEvent, new RoutedEventHandler(OnSendToScal5));
             menuItemSendToScal5Pro.AddHandler(MenuItem.ClickEvent, new RoutedEventHandler(OnSendToScal5Pro));

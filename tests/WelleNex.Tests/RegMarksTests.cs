@@ -1,0 +1,70 @@
+using System;
+using System.Linq;
+using Corel.Interop.VGCore;
+using Xunit;
+
+namespace WelleNex.Tests
+{
+    public class RegMarksTests
+    {
+        static void AssertBox(Shape shape, double x, double y, double w, double h)
+        {
+            double bx, by, bw, bh;
+            shape.GetBoundingBox(out bx, out by, out bw, out bh);
+            Assert.Equal(new[] { x, y, w, h }, new[] { bx, by, bw, bh }.Select(v => Math.Round(v, 6)));
+        }
+
+        [Fact]
+        public void AddRegMarksPutsALockedMarkInEachCornerOfThePage()
+        {
+            IntPtr lib;
+            SCALDLL dll = Host.LoadGreatCut(out lib);
+            Application app = Host.OpenDocument(10, 8);
+            CorelDrawExtract dx = new CorelDrawExtract();
+            dx.m_MatOrientation = 1;
+
+            Assert.True(dx.AddRegMarks(app, dll, lib));
+
+            Layer marks = Host.FindLayer(app, "SCAL.REGMARKS");
+            Assert.False(marks.Editable);
+            AssertBox(Host.FindShape(marks, "reg_tl"), 0.5, 7.25, 0.25, 0.25);
+            AssertBox(Host.FindShape(marks, "reg_tr"), 9.25, 7.25, 0.25, 0.25);
+            AssertBox(Host.FindShape(marks, "reg_bl"), 0.5, 0.5, 0.25, 0.25);
+            AssertBox(Host.FindShape(marks, "reg_br"), 9.25, 0.5, 0.25, 0.25);
+            Assert.Equal(cdrFillType.cdrUniformFill, Host.FindShape(marks, "reg_tl").Fill.Type);
+            Assert.True(Host.FindShape(marks, "reg_tl").Curve.Closed);
+            Assert.NotNull(Host.FindShape(marks, "reg1_br"));
+            Assert.DoesNotContain(marks.Shapes, s => s.Name.StartsWith("reg_seg"));
+        }
+
+        [Fact]
+        public void APageOver24InchesWideAlsoGetsSegmentMarks()
+        {
+            IntPtr lib;
+            SCALDLL dll = Host.LoadGreatCut(out lib);
+            Application app = Host.OpenDocument(30, 10);
+            CorelDrawExtract dx = new CorelDrawExtract();
+            dx.m_MatOrientation = 1;
+
+            Assert.True(dx.AddRegMarks(app, dll, lib));
+
+            Layer marks = Host.FindLayer(app, "SCAL.REGMARKS");
+            AssertBox(Host.FindShape(marks, "reg_segx_1_1"), 14.875, 9.25, 0.25, 0.25);
+            Assert.DoesNotContain(marks.Shapes, s => s.Name.StartsWith("reg_segy"));
+        }
+
+        [Fact]
+        public void AddRegMarksFailsWithNoDocumentOrNoPageSize()
+        {
+            IntPtr lib;
+            SCALDLL dll = Host.LoadGreatCut(out lib);
+            CorelDrawExtract dx = new CorelDrawExtract();
+            Assert.False(dx.AddRegMarks(new Application(), dll, lib));
+
+            Application app = Host.OpenDocument(0, 0);
+            Assert.False(dx.AddRegMarks(app, dll, lib));
+            Assert.Equal(CorelDrawExtract.CDE_ERROR.kERROR_NO_REGMARKS, dx.m_LastError);
+            Assert.Null(Host.FindLayer(app, "SCAL.REGMARKS"));
+        }
+    }
+}
