@@ -230,38 +230,11 @@ void KSSLMPB(Lib *l, int64_t flag, void *reserved)
     Rec(l, (flag & 1) ? "path reg-mark" : "path");
 }
 
-void KSSLSFRC(Lib *l, int32_t has, double r, double g, double b)
-{
-    if (has)
-        Rec(l, "fill rgb %g %g %g", r, g, b);
-    else
-        Rec(l, "fill none");
-}
-
-void KSSLSFCC(Lib *l, int32_t has, double c, double m, double y, double k)
-{
-    if (has)
-        Rec(l, "fill cmyk %g %g %g %g", c, m, y, k);
-    else
-        Rec(l, "fill none");
-}
-
-void KSSLSSRC(Lib *l, int32_t has, double r, double g, double b)
-{
-    if (has)
-        Rec(l, "stroke rgb %g %g %g", r, g, b);
-    else
-        Rec(l, "stroke none");
-}
-
-void KSSLSSMC(Lib *l, int32_t has, double c, double m, double y, double k)
-{
-    if (has)
-        Rec(l, "stroke cmyk %g %g %g %g", c, m, y, k);
-    else
-        Rec(l, "stroke none");
-}
-
+/* a format without values for "none": the colour's values are left unread */
+void KSSLSFRC(Lib *l, int32_t has, double r, double g, double b) { Rec(l, has ? "fill rgb %g %g %g" : "fill none", r, g, b); }
+void KSSLSFCC(Lib *l, int32_t has, double c, double m, double y, double k) { Rec(l, has ? "fill cmyk %g %g %g %g" : "fill none", c, m, y, k); }
+void KSSLSSRC(Lib *l, int32_t has, double r, double g, double b) { Rec(l, has ? "stroke rgb %g %g %g" : "stroke none", r, g, b); }
+void KSSLSSMC(Lib *l, int32_t has, double c, double m, double y, double k) { Rec(l, has ? "stroke cmyk %g %g %g %g" : "stroke none", c, m, y, k); }
 void KSSLSLN(Lib *l, const char *name) { Rec(l, "name %s", name); }
 
 void KSSLMPV(Lib *l, double x, double y)

@@ -14,18 +14,23 @@ namespace WelleNex.Tests
             Assert.Equal(new[] { x, y, w, h }, new[] { bx, by, bw, bh }.Select(v => Math.Round(v, 6)));
         }
 
-        [Fact]
-        public void AddRegMarksPutsALockedMarkInEachCornerOfThePage()
+        // DockerUI.OnButtonAddRegMarks on a page of that size, in portrait orientation
+        static Layer AddRegMarks(double width, double height)
         {
             IntPtr lib;
             SCALDLL dll = Host.LoadGreatCut(out lib);
-            Application app = Host.OpenDocument(10, 8);
+            Application app = Host.OpenDocument(width, height);
             CorelDrawExtract dx = new CorelDrawExtract();
             dx.m_MatOrientation = 1;
 
             Assert.True(dx.AddRegMarks(app, dll, lib));
+            return Host.FindLayer(app, "SCAL.REGMARKS");
+        }
 
-            Layer marks = Host.FindLayer(app, "SCAL.REGMARKS");
+        [Fact]
+        public void AddRegMarksPutsALockedMarkInEachCornerOfThePage()
+        {
+            Layer marks = AddRegMarks(10, 8);
             Assert.False(marks.Editable);
             AssertBox(Host.FindShape(marks, "reg_tl"), 0.5, 7.25, 0.25, 0.25);
             AssertBox(Host.FindShape(marks, "reg_tr"), 9.25, 7.25, 0.25, 0.25);
@@ -40,15 +45,7 @@ namespace WelleNex.Tests
         [Fact]
         public void APageOver24InchesWideAlsoGetsSegmentMarks()
         {
-            IntPtr lib;
-            SCALDLL dll = Host.LoadGreatCut(out lib);
-            Application app = Host.OpenDocument(30, 10);
-            CorelDrawExtract dx = new CorelDrawExtract();
-            dx.m_MatOrientation = 1;
-
-            Assert.True(dx.AddRegMarks(app, dll, lib));
-
-            Layer marks = Host.FindLayer(app, "SCAL.REGMARKS");
+            Layer marks = AddRegMarks(30, 10);
             AssertBox(Host.FindShape(marks, "reg_segx_1_1"), 14.875, 9.25, 0.25, 0.25);
             Assert.DoesNotContain(marks.Shapes, s => s.Name.StartsWith("reg_segy"));
         }
