@@ -21,8 +21,8 @@ typedef struct { Path *p; int n; } Paths;
 typedef struct
 {
     int64_t call;
-    int cutter, model, units;
-    double width, height;       /* points */
+    int cutter, model, units, orientation;
+    double width, height;       /* points, as the page stands */
     int64_t pathFlag;
     int shapeStart;             /* the first path of the shape being made */
     char *rec;                  /* what was extracted, as plain text */
@@ -84,12 +84,15 @@ static void PrefsPath(Lib *l, char *path, size_t size)
     snprintf(path, size, "%s/ScalStaticLib_%lld.prefs", tmp ? tmp : "/tmp", (long long)l->call);
 }
 
+void KSSLLPRFRCC(Lib *l);
+
 /* session */
 void *KSSLCP(int64_t call, int64_t scal, void *hInstApp, void *hInstPlugin)
 {
     Lib *l = calloc(1, sizeof(Lib));
     l->call = call;
     l->stage = 2;
+    KSSLLPRFRCC(l); /* opens with the saved cutter and model */
     return l;
 }
 int64_t KSSLVVV(Lib *l) { return 1; }
@@ -115,7 +118,7 @@ void KSSLGMNI(Lib *l, int64_t i, char *name)
 
 void KSSLSCCI(Lib *l, int32_t i)
 {
-    if (i >= 0 && i < 2)
+    if (i >= 0 && i < 2 && i != l->cutter)
     {
         l->cutter = i;
         l->model = 0;
@@ -205,15 +208,20 @@ void KSSLBPE(Lib *l)
     Rec(l, "begin");
 }
 
-void KSSLSDO(Lib *l, int32_t orientation) { Rec(l, "orientation %d", orientation); }
+void KSSLSDO(Lib *l, int32_t orientation)
+{
+    l->orientation = orientation;
+    Rec(l, "orientation %d", orientation);
+}
 void KSSLSDN(Lib *l, const char *name) { Rec(l, "document %s", name); }
 
 int32_t KSSLSDS(Lib *l, double w, double h)
 {
     if (!(w > 0 && h > 0))
         return 0;
-    l->width = w;
-    l->height = h;
+    /* orientation 0 (landscape) hands the size over turned */
+    l->width = l->orientation == 0 ? h : w;
+    l->height = l->orientation == 0 ? w : h;
     Rec(l, "size %g %g", w, h);
     return 1;
 }

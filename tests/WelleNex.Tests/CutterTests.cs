@@ -34,16 +34,26 @@ namespace WelleNex.Tests
         }
 
         [Fact]
-        public void ChosenCutterIsSavedAndReadByAnotherInstance()
+        public void ChosenCutterAndModelAreSavedAndReadByAnotherInstance()
         {
             IntPtr lib;
             SCALDLL dll = Host.LoadGreatCut(out lib, 9001);
-            // as ComboBoxCutter_SelectionChanged, then the bridge's cutter-change event in WndProcHook
-            dll.KSSLSCCI(lib, 1);
+            // as ComboBoxCutter_SelectionChanged and ComboBoxModel_SelectionChanged
+            dll.KSSLSCCI(lib, 0);
+            dll.KSSLSCMI(lib, 1);
             dll.KSSLLPRFWCC(lib);
 
+            // the docker opening again: KSSLCP, then UpdateCutterList choosing the cutter it reports
             IntPtr lib2;
             SCALDLL dll2 = Host.LoadGreatCut(out lib2, 9001);
+            dll2.KSSLSCCI(lib2, (int)dll2.KSSLGCCI(lib2));
+            dll2.KSSLLPRFWCC(lib2);
+            Assert.Equal(0, dll2.KSSLGCCI(lib2));
+            Assert.Equal(1, dll2.KSSLGCMI(lib2));
+
+            // another cutter chosen, then the bridge's cutter-change event in WndProcHook
+            dll.KSSLSCCI(lib, 1);
+            dll.KSSLLPRFWCC(lib);
             dll2.KSSLLPRFRCC(lib2);
 
             Assert.Equal(1, dll2.KSSLGCCI(lib2));

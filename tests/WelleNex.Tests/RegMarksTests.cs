@@ -14,14 +14,14 @@ namespace WelleNex.Tests
             Assert.Equal(new[] { x, y, w, h }, new[] { bx, by, bw, bh }.Select(v => Math.Round(v, 6)));
         }
 
-        // DockerUI.OnButtonAddRegMarks on a page of that size, in portrait orientation
+        // DockerUI.OnButtonAddRegMarks on a page of that size, in the docker's default orientation (0, landscape)
         static Layer AddRegMarks(double width, double height)
         {
             IntPtr lib;
             SCALDLL dll = Host.LoadGreatCut(out lib);
             Application app = Host.OpenDocument(width, height);
             CorelDrawExtract dx = new CorelDrawExtract();
-            dx.m_MatOrientation = 1;
+            dx.m_MatOrientation = 0;
 
             Assert.True(dx.AddRegMarks(app, dll, lib));
             return Host.FindLayer(app, "SCAL.REGMARKS");
@@ -43,11 +43,13 @@ namespace WelleNex.Tests
         }
 
         [Fact]
-        public void APageOver24InchesWideAlsoGetsSegmentMarks()
+        public void EachFull24InchesOfASideGetSegmentMarksAlongIt()
         {
-            Layer marks = AddRegMarks(30, 10);
-            AssertBox(Host.FindShape(marks, "reg_segx_1_1"), 14.875, 9.25, 0.25, 0.25);
-            Assert.DoesNotContain(marks.Shapes, s => s.Name.StartsWith("reg_segy"));
+            Layer marks = AddRegMarks(50, 30);
+            AssertBox(Host.FindShape(marks, "reg_segx_1_1"), 16.541667, 29.25, 0.25, 0.25);
+            AssertBox(Host.FindShape(marks, "reg_segx_2_1"), 33.208333, 29.25, 0.25, 0.25);
+            AssertBox(Host.FindShape(marks, "reg_segy_1_1"), 0.5, 14.875, 0.25, 0.25);
+            Assert.Equal(3, marks.Shapes.Count(s => s.Name.StartsWith("reg_seg")));
         }
 
         [Fact]
