@@ -1251,7 +1251,6 @@ namespace WelleNex
 
 		ExportFilter exportFilterPNG = ((IVGBitmap)convertedBitmap.Bitmap).SaveAs(path, cdrFilter.cdrPNG, cdrCompressionType.cdrCompressionNone);
 		exportFilterPNG.Finish();
-		convertedBitmap.Delete();
 
 		ResourceItem.Transform transform;
 			
@@ -1261,6 +1260,7 @@ namespace WelleNex
 		transform.d22 = convertedBitmap.TransformationMatrix.d22;
 		transform.xOffset = convertedBitmap.TransformationMatrix.TranslationX;
 		transform.yOffset = convertedBitmap.TransformationMatrix.TranslationY;
+		convertedBitmap.Delete();
 
 		double y2 = m_PageHeight - y - h;
 		if (m_SCALDebugLog != null)
@@ -1268,7 +1268,7 @@ namespace WelleNex
 			m_SCALDebugLog.LogMessage("MIGFF");
 		}
 
-		scalDll.KSSLMIGFF(scalLibPtr, x, y2, w, h, path);
+		scalDll.KSSLMIGFF(scalLibPtr, x * 72.0, y2 * 72.0, w * 72.0, h * 72.0, path);
 
 		if (m_SCALDebugLog != null)
 		{
@@ -1738,7 +1738,7 @@ namespace WelleNex
 
         int numShapesSelected = shapeRange.Count;
 
-        if (numShapesSelected > 2)
+        if (numShapesSelected > 1)
         {
 			Shape weldedShape = shapeRange[2].Weld(shapeRange[1], true, true);
             for (int xi = 3; xi <= numShapesSelected; xi++)

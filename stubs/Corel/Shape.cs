@@ -35,6 +35,10 @@ namespace Corel.Interop.VGCore
         {
             get
             {
+                if (!m_Layer.m_Shapes.Contains(this))
+                {
+                    throw new InvalidOperationException("The shape has been deleted"); // as CorelDRAW, a deleted shape can't be read
+                }
                 double x, y, w, h;
                 GetBoundingBox(out x, out y, out w, out h);
                 return new TransformationMatrix { d11 = 1, d22 = 1, TranslationX = x, TranslationY = y };

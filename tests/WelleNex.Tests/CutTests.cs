@@ -39,8 +39,8 @@ namespace WelleNex.Tests
             Assert.Contains("flags direct-cut reg-marks\n", project);
             Assert.Contains("document " + app.ActiveDocument.Name + "\n", project);
             Assert.Contains("size 720 576\n", project);
-            string image = project.Split('\n').Last(l => l.StartsWith("image 1 4.5 3 1.5 "));
-            Assert.True(File.Exists(image.Substring("image 1 4.5 3 1.5 ".Length)));
+            string image = project.Split('\n').Last(l => l.StartsWith("image 72 324 216 108 "));
+            Assert.True(File.Exists(image.Substring("image 72 324 216 108 ".Length)));
             Assert.Single(Host.FindLayer(app, "Layer 1").Shapes);
         }
 
