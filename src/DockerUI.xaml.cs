@@ -74,7 +74,7 @@ namespace WelleNex
         private long m_scal = 0; // 0 is primary in this context
 
         // ******DLL***********************************************************************
-        private SCALDLL m_ScallDll = new SCALDLL();
+        private SCALDLL m_ScalDll = new SCALDLL();
         static private IntPtr m_ScalLibPtr = IntPtr.Zero;
 
 
@@ -114,20 +114,20 @@ namespace WelleNex
         {
             comboCutter.Items.Clear();
 
-            long numCutters = m_ScallDll.KSSLGTC(m_ScalLibPtr);
+            long numCutters = m_ScalDll.KSSLGTC(m_ScalLibPtr);
 
             for (long i = 0; i < numCutters; i++)
             {
                 StringBuilder vsb = new StringBuilder(128);
 
-                m_ScallDll.KSSLSCNI(m_ScalLibPtr, i, vsb);
+                m_ScalDll.KSSLSCNI(m_ScalLibPtr, i, vsb);
 
                 String str = vsb.ToString();
 
                 this.comboCutter.Items.Add(str);
             }
 
-            var iSel = (int) m_ScallDll.KSSLGCCI(m_ScalLibPtr);
+            var iSel = (int) m_ScalDll.KSSLGCCI(m_ScalLibPtr);
             if ( iSel >= 0)
             {
                 this.comboCutter.SelectedIndex = iSel;
@@ -140,20 +140,20 @@ namespace WelleNex
         {
             comboModel.Items.Clear();
 
-            long numModels = m_ScallDll.KSSLGTM(m_ScalLibPtr);
+            long numModels = m_ScalDll.KSSLGTM(m_ScalLibPtr);
 
             for (long i = 0; i < numModels; i++)
             {
                 StringBuilder vsb = new StringBuilder(128);
 
-                m_ScallDll.KSSLGMNI(m_ScalLibPtr, i, vsb);
+                m_ScalDll.KSSLGMNI(m_ScalLibPtr, i, vsb);
 
                 String str = vsb.ToString();
 
                 this.comboModel.Items.Add(str);
             }
 
-            var iSel = (int)m_ScallDll.KSSLGCMI(m_ScalLibPtr);
+            var iSel = (int)m_ScalDll.KSSLGCMI(m_ScalLibPtr);
             if (iSel >= 0)
             {
                 this.comboModel.SelectedIndex = iSel;
@@ -161,11 +161,11 @@ namespace WelleNex
 
             int cutFlags = 0;
             int modFlags = 0;
-            m_ScallDll.KSSLGCCAC(m_ScalLibPtr, ref cutFlags, ref modFlags);
+            m_ScalDll.KSSLGCCAC(m_ScalLibPtr, ref cutFlags, ref modFlags);
 
-            int value = 262144;
+            int settingsWindowFlag = 0x40000;
 
-            if ( (cutFlags & value) == 0)
+            if ( (cutFlags & settingsWindowFlag) == 0)
             {
                 this.buttonCutterSettings.Visibility = Visibility.Hidden;
             }
@@ -182,7 +182,7 @@ namespace WelleNex
             CorelDrawExtract dx = new CorelDrawExtract();
             dx.m_bUseSelection = m_ScalPrefs.m_bSelectionOnly;
 
-            if (!dx.DrawTempObjects(corelApp, m_ScallDll, m_ScalLibPtr, 1))
+            if (!dx.DrawTempObjects(corelApp, m_ScalDll, m_ScalLibPtr, 1))
             {
                 DisplayError(dx.m_LastError);
                 return;
@@ -245,9 +245,9 @@ namespace WelleNex
             if (m_ScalDebugLog != null)
             {
                 m_ScalDebugLog.LogMessage("Load DLL");
-                m_ScallDll.m_ScalDebugLog = m_ScalDebugLog;
+                m_ScalDll.m_ScalDebugLog = m_ScalDebugLog;
             }
-            m_ScallDll.LoadScalDll();
+            m_ScalDll.LoadScalDll();
 
 
             // Get Application Instance
@@ -270,13 +270,13 @@ namespace WelleNex
 
             if (m_ScalLibPtr == IntPtr.Zero)
             {
-                m_ScalLibPtr = m_ScallDll.KSSLCP(m_call, m_scal, hInst0, hInst1);
+                m_ScalLibPtr = m_ScalDll.KSSLCP(m_call, m_scal, hInst0, hInst1);
             }
 
             if (m_ScalLibPtr.ToInt64() != 0)
             {
-                long verMajor = m_ScallDll.KSSLVVV(m_ScalLibPtr);
-                long verMinor = m_ScallDll.KSSLVV(m_ScalLibPtr);
+                long verMajor = m_ScalDll.KSSLVVV(m_ScalLibPtr);
+                long verMinor = m_ScalDll.KSSLVV(m_ScalLibPtr);
                 String verString = String.Format("Ver: {0}.{1}", verMajor, verMinor);
 
                 labelVersion.Content = verString;
@@ -320,12 +320,12 @@ namespace WelleNex
             bridgeMenu.Items.Remove(menuItemSendToScal5Pro);
 
             // register the callback after we create the DLL
-            m_ScallDll._ScalStaticLib_DrawTempObjectsCallback += OnDrawTempObjectsCallback;
+            m_ScalDll._ScalStaticLib_DrawTempObjectsCallback += OnDrawTempObjectsCallback;
             if (m_ScalDebugLog != null)
             {
                 m_ScalDebugLog.LogMessage("Set Draw CB");
             }
-            m_ScallDll.KSSLLSDRWTOCLL(m_ScalLibPtr, m_ScallDll._ScalStaticLib_DrawTempObjectsCallback);
+            m_ScalDll.KSSLLSDRWTOCLL(m_ScalLibPtr, m_ScalDll._ScalStaticLib_DrawTempObjectsCallback);
 
             // Welds
             if (m_ScalDebugLog != null)
@@ -405,11 +405,11 @@ namespace WelleNex
 
                 if (p < kSCAL_STATICLIB_NOTIFICATION_EVENT_CUSTOM_ID)
                 {
-                    m_ScallDll.KSSLLPRFRCCS(m_ScalLibPtr, p, p2);
+                    m_ScalDll.KSSLLPRFRCCS(m_ScalLibPtr, p, p2);
                 }
                 else if (p == kSCAL_STATICLIB_NOTIFICATION_EVENT_CUTTERCHANGE_ID)
                 {
-                    m_ScallDll.KSSLLPRFRCC(m_ScalLibPtr);
+                    m_ScalDll.KSSLLPRFRCC(m_ScalLibPtr);
 
                     this.UpdateCutterList();
                 }
@@ -422,11 +422,11 @@ namespace WelleNex
 
                 if (p < kSCAL_STATICLIB_NOTIFICATION_EVENT_CUSTOM_ID)
                 {
-                    m_ScallDll.KSSLLPRFRCCS(m_ScalLibPtr, p, p2);
+                    m_ScalDll.KSSLLPRFRCCS(m_ScalLibPtr, p, p2);
                 }
                 else if (p == kSCAL_STATICLIB_NOTIFICATION_EVENT_CUTTERCHANGE_ID)
                 {
-                    m_ScallDll.KSSLLPRFRCC(m_ScalLibPtr);
+                    m_ScalDll.KSSLLPRFRCC(m_ScalLibPtr);
 
                     this.UpdateCutterList();
                 }
@@ -445,7 +445,7 @@ namespace WelleNex
 
         private void OnButtonManageCutters(object sender, RoutedEventArgs e)
         {
-            m_ScallDll.KSSLLMCW(m_ScalLibPtr, IntPtr.Zero);
+            m_ScalDll.KSSLLMCW(m_ScalLibPtr, IntPtr.Zero);
 
             this.UpdateCutterList();
 
@@ -477,11 +477,11 @@ namespace WelleNex
                     targetUnits = SCALDLL_UNITS.kSCALDLL_UNITS_CM;
                 }
 
-                m_ScallDll.KSSLSDU(m_ScalLibPtr, (int) targetUnits);
+                m_ScalDll.KSSLSDU(m_ScalLibPtr, (int) targetUnits);
             }
 
 
-            m_ScallDll.KSSLLCSW(m_ScalLibPtr, IntPtr.Zero);
+            m_ScalDll.KSSLLCSW(m_ScalLibPtr, IntPtr.Zero);
         }
 
         private void OnHelp(object sender, RoutedEventArgs e)
@@ -543,7 +543,7 @@ namespace WelleNex
             }
 
             bool bResult = false;
-            bResult = m_ScallDll.KSSLS2S(m_ScalLibPtr, path, (int)SCALDLL_TARGET.kSCALDLL_TARGET_SCAL5);
+            bResult = m_ScalDll.KSSLS2S(m_ScalLibPtr, path, (int)SCALDLL_TARGET.kSCALDLL_TARGET_SCAL5);
 
             if (!bResult)
             {
@@ -561,7 +561,7 @@ namespace WelleNex
             }
 
             bool bResult = false;
-            bResult = m_ScallDll.KSSLS2S(m_ScalLibPtr, path, (int)SCALDLL_TARGET.kSCALDLL_TARGET_SCAL5PRO);
+            bResult = m_ScalDll.KSSLS2S(m_ScalLibPtr, path, (int)SCALDLL_TARGET.kSCALDLL_TARGET_SCAL5PRO);
 
             if (!bResult)
             {
@@ -578,7 +578,7 @@ namespace WelleNex
             }
 
             bool bResult = false;
-            bResult = m_ScallDll.KSSLS2S(m_ScalLibPtr, path, (int)SCALDLL_TARGET.kSCALDLL_TARGET_SCAL6);
+            bResult = m_ScalDll.KSSLS2S(m_ScalLibPtr, path, (int)SCALDLL_TARGET.kSCALDLL_TARGET_SCAL6);
 
             if (!bResult)
             {
@@ -596,7 +596,7 @@ namespace WelleNex
             }
 
             bool bResult = false;
-            bResult = m_ScallDll.KSSLS2S(m_ScalLibPtr, path, (int)SCALDLL_TARGET.kSCALDLL_TARGET_SCAL6PRO);
+            bResult = m_ScalDll.KSSLS2S(m_ScalLibPtr, path, (int)SCALDLL_TARGET.kSCALDLL_TARGET_SCAL6PRO);
 
             if (!bResult)
             {
@@ -706,7 +706,7 @@ namespace WelleNex
             dx.m_bUseSelection = m_ScalPrefs.m_bSelectionOnly;
             dx.m_MatOrientation = m_ScalPrefs.m_OrientationOption;
 
-            if (!dx.ExtractArtwork(corelApp, m_ScallDll, m_ScalLibPtr))
+            if (!dx.ExtractArtwork(corelApp, m_ScalDll, m_ScalLibPtr))
             {
                 DisplayError(dx.m_LastError);
                 return;
@@ -729,9 +729,9 @@ namespace WelleNex
                 flags |= kWRITEPROJ_REGMARKS;
             }
 
-            dx.WriteProjectFile(corelApp, m_ScallDll, m_ScalLibPtr, path, flags);
+            dx.WriteProjectFile(corelApp, m_ScalDll, m_ScalLibPtr, path, flags);
 
-            m_ScallDll.KSSLLSPL(m_ScalLibPtr, path);
+            m_ScalDll.KSSLLSPL(m_ScalLibPtr, path);
         }
 
         private void OnButtonCut(object sender, RoutedEventArgs e)
@@ -753,7 +753,7 @@ namespace WelleNex
             dx.m_MatOrientation = m_ScalPrefs.m_OrientationOption;
 
 
-            if (!dx.AddRegMarks(corelApp, m_ScallDll, m_ScalLibPtr))
+            if (!dx.AddRegMarks(corelApp, m_ScalDll, m_ScalLibPtr))
             {
                 DisplayError(dx.m_LastError);
             }
@@ -764,19 +764,19 @@ namespace WelleNex
         {
                 CorelDrawExtract dx = new CorelDrawExtract();
                 dx.m_bUseSelection = m_ScalPrefs.m_bSelectionOnly;
-                if (!dx.ExtractArtwork(corelApp, m_ScallDll, m_ScalLibPtr))
+                if (!dx.ExtractArtwork(corelApp, m_ScalDll, m_ScalLibPtr))
                 {
                     DisplayError(dx.m_LastError);
                     return;
                 }
-                m_ScallDll.KSSLLSHLYW(m_ScalLibPtr, IntPtr.Zero);
+                m_ScalDll.KSSLLSHLYW(m_ScalLibPtr, IntPtr.Zero);
         }
 
         private void OnButtonWeld(object sender, RoutedEventArgs e)
         {
             CorelDrawExtract dx = new CorelDrawExtract();
             dx.m_bUseSelection = m_ScalPrefs.m_bSelectionOnly;
-            if (!dx.Weld(corelApp, m_ScallDll, m_ScalLibPtr, m_ScalPrefs))
+            if (!dx.Weld(corelApp, m_ScalDll, m_ScalLibPtr, m_ScalPrefs))
             {
 
                 DisplayError(dx.m_LastError);
@@ -788,10 +788,10 @@ namespace WelleNex
             int iSel = this.comboCutter.SelectedIndex;
             if ( iSel >= 0)
             {
-                m_ScallDll.KSSLSCCI(m_ScalLibPtr, iSel);
+                m_ScalDll.KSSLSCCI(m_ScalLibPtr, iSel);
                 this.UpdateCutterModelList();
                 // Persist the selection
-                m_ScallDll.KSSLLPRFWCC(m_ScalLibPtr);
+                m_ScalDll.KSSLLPRFWCC(m_ScalLibPtr);
                 this.SendNotificationToBridge(kSCAL_STATICLIB_NOTIFICATION_EVENT_CUTTERCHANGE_ID);
 
             }
@@ -801,10 +801,10 @@ namespace WelleNex
             int iSel = this.comboModel.SelectedIndex;
             if (iSel >= 0)
             {
-                m_ScallDll.KSSLSCMI(m_ScalLibPtr, iSel);
+                m_ScalDll.KSSLSCMI(m_ScalLibPtr, iSel);
 
                 // Persist the selection
-                m_ScallDll.KSSLLPRFWCC(m_ScalLibPtr);
+                m_ScalDll.KSSLLPRFWCC(m_ScalLibPtr);
 
                 this.SendNotificationToBridge(kSCAL_STATICLIB_NOTIFICATION_EVENT_CUTTERCHANGE_ID);
             }

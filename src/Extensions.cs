@@ -3,7 +3,7 @@ namespace WelleNex
     public static class Extensions
     {
         public static void BeginDraw(this Corel.Interop.VGCore.Application app, bool commandGroup = true, bool optimization = true,
-            bool enableEvents = false, bool preservSeletion = true)
+            bool enableEvents = false, bool preserveSelection = true)
         {
             if (app.ActiveDocument != null)
             {
@@ -12,9 +12,9 @@ namespace WelleNex
                     app.ActiveDocument.BeginCommandGroup();
                 }
 
-                if( preservSeletion )
+                if( preserveSelection )
                 {
-                    app.ActiveDocument.PreserveSelection = preservSeletion;
+                    app.ActiveDocument.PreserveSelection = preserveSelection;
                 }
             }
 

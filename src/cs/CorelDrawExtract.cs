@@ -117,23 +117,23 @@ namespace WelleNex
 
 				ExportFilter exportFilter = ((IVGDocument)corelDoc).ExportEx(path, cdrFilter.cdrSVG, exportRange, exportOptions, exportPaletteOptions);
 
-				System.Object[] setPropertParams = new System.Object[1];
+				System.Object[] setPropertyParams = new System.Object[1];
 
-				setPropertParams[0] = 1;
+				setPropertyParams[0] = 1;
 
 				exportFilter.GetType().InvokeMember("Version",
 				   System.Reflection.BindingFlags.SetProperty, null,
-				   exportFilter, setPropertParams);
+				   exportFilter, setPropertyParams);
 
-				setPropertParams[0] = true;
+				setPropertyParams[0] = true;
 				exportFilter.GetType().InvokeMember("TextAsCurves",
 				   System.Reflection.BindingFlags.SetProperty, null,
-				   exportFilter, setPropertParams);
+				   exportFilter, setPropertyParams);
 
-				setPropertParams[0] = true;
+				setPropertyParams[0] = true;
 				exportFilter.GetType().InvokeMember("EmbedImages",
 				   System.Reflection.BindingFlags.SetProperty, null,
-				   exportFilter, setPropertParams);
+				   exportFilter, setPropertyParams);
 				exportFilter.Finish();
 			}
 			catch (Exception ex)
@@ -324,9 +324,9 @@ namespace WelleNex
 		double cx1= 0.0, cy1 = 0.0, cx2 = 0.0, cy2 = 0.0, px1 = 0.0, py1 = 0.0;
 
 
-		long regMarksThereHeavy = scalDll.KSSLGRMTLTH(scalLibPtr);
+		long numParts = scalDll.KSSLGRMTLTH(scalLibPtr);
 
-		if (regMarksThereHeavy > 0)
+		if (numParts > 0)
 		{
 			newLayer = corelPage.CreateLayer("SCAL.REGMARKS"); 
 			num++;
@@ -352,7 +352,7 @@ namespace WelleNex
             }
         }
 
-        for (long r = 0; r < regMarksThereHeavy; r++)
+        for (long r = 0; r < numParts; r++)
 		{
 			bool closed = false;
 
@@ -417,9 +417,9 @@ namespace WelleNex
             }
         }
 
-        regMarksThereHeavy = scalDll.KSSLGRMTRTH(scalLibPtr);
+        numParts = scalDll.KSSLGRMTRTH(scalLibPtr);
 
-        if (regMarksThereHeavy > 0)
+        if (numParts > 0)
         {
             if (newLayer == null)
             {
@@ -449,7 +449,7 @@ namespace WelleNex
             }
         }
 
-        for (long r = 0; r < regMarksThereHeavy; r++)
+        for (long r = 0; r < numParts; r++)
         {
             bool closed = false;
 
@@ -518,9 +518,9 @@ namespace WelleNex
         }
 
 
-        regMarksThereHeavy = scalDll.KSSLGRMBLTH(scalLibPtr);
+        numParts = scalDll.KSSLGRMBLTH(scalLibPtr);
 
-        if (regMarksThereHeavy > 0)
+        if (numParts > 0)
         {
             if (newLayer == null)
             {
@@ -549,7 +549,7 @@ namespace WelleNex
             }
         }
 
-        for (long r = 0; r < regMarksThereHeavy; r++)
+        for (long r = 0; r < numParts; r++)
         {
             bool closed = false;
 
@@ -618,9 +618,9 @@ namespace WelleNex
         }
 
 
-        regMarksThereHeavy = scalDll.KSSLGRMBRTH(scalLibPtr);
+        numParts = scalDll.KSSLGRMBRTH(scalLibPtr);
 
-        if (regMarksThereHeavy > 0)
+        if (numParts > 0)
         {
             if (newLayer == null)
             {
@@ -649,7 +649,7 @@ namespace WelleNex
             }
         }
 
-        for (long r = 0; r < regMarksThereHeavy; r++)
+        for (long r = 0; r < numParts; r++)
         {
             bool closed = false;
 
@@ -717,14 +717,14 @@ namespace WelleNex
             }
         }
 
-        long segXMin = scalDll.KSSLGRMSGXT(scalLibPtr);
+        long numSegX = scalDll.KSSLGRMSGXT(scalLibPtr);
 
-        for (long ix = 0; ix < segXMin; ix++)
+        for (long ix = 0; ix < numSegX; ix++)
         {
 
-            regMarksThereHeavy = scalDll.KSSLGRMSGXTH(scalLibPtr, ix);
+            numParts = scalDll.KSSLGRMSGXTH(scalLibPtr, ix);
 
-            if (regMarksThereHeavy > 0)
+            if (numParts > 0)
             {
                 if (newLayer == null)
                 {
@@ -759,7 +759,7 @@ namespace WelleNex
             }
 
 
-            for (long r = 0; r < regMarksThereHeavy; r++)
+            for (long r = 0; r < numParts; r++)
             {
                 bool closed = false;
 
@@ -830,13 +830,13 @@ namespace WelleNex
         }
 
 
-        long segYMin = scalDll.KSSLGRMSGYT(scalLibPtr);
-        for (long iy = 0; iy < segYMin; iy++)
+        long numSegY = scalDll.KSSLGRMSGYT(scalLibPtr);
+        for (long iy = 0; iy < numSegY; iy++)
         {
 
-            regMarksThereHeavy = scalDll.KSSLGRMSGYTH(scalLibPtr, iy);
+            numParts = scalDll.KSSLGRMSGYTH(scalLibPtr, iy);
 
-            if (regMarksThereHeavy > 0)
+            if (numParts > 0)
             {
                 if (newLayer == null)
                 {
@@ -870,7 +870,7 @@ namespace WelleNex
             }
 
 
-            for (long r = 0; r < regMarksThereHeavy; r++)
+            for (long r = 0; r < numParts; r++)
             {
                 bool closed = false;
 
