@@ -115,7 +115,7 @@ namespace WelleNex
 					exportRange = cdrExportRange.cdrSelection;
 				}
 
-				ExportFilter exportFilter = ((IVGDocument)corelDoc).ExportEx(path, cdrFilter.cdrSVG, exportRange, exportOptions, exportPaletteOptions);
+				ExportFilter exportFilter = corelDoc.ExportEx(path, cdrFilter.cdrSVG, exportRange, exportOptions, exportPaletteOptions);
 
 				System.Object[] setPropertyParams = new System.Object[1];
 
@@ -203,7 +203,7 @@ namespace WelleNex
 				scalDll.KSSLLDRWTOGN(scalLibPtr, strBuilder);
 				newLayer.Name = strBuilder.ToString();
 
-				curve = ((IVGApplication)app).CreateCurve(corelDoc);
+				curve = app.CreateCurve(corelDoc);
 			}
 			else if (tempObject == CDE_DRAWTEMPOBJ.kDRAWTEMPOBJ_START_PATH)
 			{
@@ -226,12 +226,12 @@ namespace WelleNex
 				}
 				else if (2 == ptCounter)
 				{
-					((IVGSubPath)curveSubpath).AppendCurveSegment2(x / 96, pageHeight - y / 96, cx1 / 96, pageHeight - cy1 / 96, cx2 / 96, pageHeight - cy2 / 96, false);
+					curveSubpath.AppendCurveSegment2(x / 96, pageHeight - y / 96, cx1 / 96, pageHeight - cy1 / 96, cx2 / 96, pageHeight - cy2 / 96, false);
 					ptCounter = 0;
 				}
 				else if (flag != 2)
 				{
-					((IVGSubPath)curveSubpath).AppendLineSegment(x / 96, pageHeight - y / 96, false);
+					curveSubpath.AppendLineSegment(x / 96, pageHeight - y / 96, false);
 				}
 				else if (0 == ptCounter)
 				{
@@ -334,9 +334,9 @@ namespace WelleNex
             long start = scalDll.KSSLGRMTLMP(scalLibPtr, ref cx, ref cy);
             if (start > 0)
             {
-				Curve curve = (Curve)((IVGApplication)app).CreateCurve(corelDoc);
+				Curve curve = app.CreateCurve(corelDoc);
 			    SubPath subPath = curve.CreateSubPath(cx / 96, pageHeight - cy / 96);
-                ((IVGSubPath)subPath).AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
+                subPath.AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
 
 			    subPath.Closed = false;
 
@@ -363,7 +363,7 @@ namespace WelleNex
 
 				long type = scalDll.KSSLGRGTLP(scalLibPtr, r, index++, ref cx, ref cy);
 
-				Curve curve = (Curve)((IVGApplication)app).CreateCurve(corelDoc);
+				Curve curve = app.CreateCurve(corelDoc);
 				SubPath subPath = curve.CreateSubPath(cx / 96, pageHeight - cy / 96);
 
 				numPts--;
@@ -373,7 +373,7 @@ namespace WelleNex
 
 					if (type != 2)
 					{
-						((IVGSubPath)subPath).AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
+						subPath.AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
 
 						numPts--;
 
@@ -388,7 +388,7 @@ namespace WelleNex
 						type = scalDll.KSSLGRGTLP(scalLibPtr, r, index++, ref cx1, ref cy1);
 						type = scalDll.KSSLGRGTLP(scalLibPtr, r, index++, ref cx2, ref cy2);
 
-						((IVGSubPath)subPath).AppendCurveSegment2(cx2 / 96, pageHeight - cy2 / 96, cx / 96, pageHeight - cy / 96, cx1 / 96, pageHeight - cy1 / 96, false);
+						subPath.AppendCurveSegment2(cx2 / 96, pageHeight - cy2 / 96, cx / 96, pageHeight - cy / 96, cx1 / 96, pageHeight - cy1 / 96, false);
 
 						numPts -= 3;
 					}
@@ -430,9 +430,9 @@ namespace WelleNex
             long start = scalDll.KSSLGRMTRMP(scalLibPtr, ref cx, ref cy);
             if (start > 0)
             {
-                Curve curve = (Curve)((IVGApplication)app).CreateCurve(corelDoc);
+                Curve curve = app.CreateCurve(corelDoc);
                 SubPath subPath = curve.CreateSubPath(cx / 96, pageHeight - cy / 96);
-                ((IVGSubPath)subPath).AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
+                subPath.AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
 
                 subPath.Closed = false;
 
@@ -460,7 +460,7 @@ namespace WelleNex
 
                 long type = scalDll.KSSLGRMTRP(scalLibPtr, r, index++, ref cx, ref cy);
 
-                Curve curve = (Curve)((IVGApplication)app).CreateCurve(corelDoc);
+                Curve curve = app.CreateCurve(corelDoc);
                 SubPath subPath = curve.CreateSubPath(cx / 96, pageHeight - cy / 96);
 
                 numPts--;
@@ -470,7 +470,7 @@ namespace WelleNex
 
                     if (type != 2)
                     {
-                        ((IVGSubPath)subPath).AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
+                        subPath.AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
 
                         numPts--;
 
@@ -488,7 +488,7 @@ namespace WelleNex
                         type = scalDll.KSSLGRMTRP(scalLibPtr, r, index++, ref cx1, ref cy1);
                         type = scalDll.KSSLGRMTRP(scalLibPtr, r, index++, ref cx, ref cy);
 
-                        ((IVGSubPath)subPath).AppendCurveSegment2(cx / 96, pageHeight - cy / 96, px1 / 96, pageHeight - py1 / 96, cx1 / 96, pageHeight - cy1 / 96, false);
+                        subPath.AppendCurveSegment2(cx / 96, pageHeight - cy / 96, px1 / 96, pageHeight - py1 / 96, cx1 / 96, pageHeight - cy1 / 96, false);
 
                         numPts -= 3;
                     }
@@ -531,9 +531,9 @@ namespace WelleNex
             long start = scalDll.KSSLGRMBLMP(scalLibPtr, ref cx, ref cy);
             if (start > 0)
             {
-                Curve curve = (Curve)((IVGApplication)app).CreateCurve(corelDoc);
+                Curve curve = app.CreateCurve(corelDoc);
                 SubPath subPath = curve.CreateSubPath(cx / 96, pageHeight - cy / 96);
-                ((IVGSubPath)subPath).AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
+                subPath.AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
 
                 subPath.Closed = false;
 
@@ -560,7 +560,7 @@ namespace WelleNex
 
                 long type = scalDll.KSSLGRMBLP(scalLibPtr, r, index++, ref cx, ref cy);
 
-                Curve curve = (Curve)((IVGApplication)app).CreateCurve(corelDoc);
+                Curve curve = app.CreateCurve(corelDoc);
                 SubPath subPath = curve.CreateSubPath(cx / 96, pageHeight - cy / 96);
 
                 numPts--;
@@ -570,7 +570,7 @@ namespace WelleNex
 
                     if (type != 2)
                     {
-                        ((IVGSubPath)subPath).AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
+                        subPath.AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
 
                         numPts--;
 
@@ -588,7 +588,7 @@ namespace WelleNex
                         type = scalDll.KSSLGRMBLP(scalLibPtr, r, index++, ref cx1, ref cy1);
                         type = scalDll.KSSLGRMBLP(scalLibPtr, r, index++, ref cx, ref cy);
 
-                        ((IVGSubPath)subPath).AppendCurveSegment2(cx / 96, pageHeight - cy / 96, px1 / 96, pageHeight - py1 / 96, cx1 / 96, pageHeight - cy1 / 96, false);
+                        subPath.AppendCurveSegment2(cx / 96, pageHeight - cy / 96, px1 / 96, pageHeight - py1 / 96, cx1 / 96, pageHeight - cy1 / 96, false);
 
                         numPts -= 3;
                     }
@@ -631,9 +631,9 @@ namespace WelleNex
             long start = scalDll.KSSLGRMBRMP(scalLibPtr, ref cx, ref cy);
             if (start > 0)
             {
-                Curve curve = (Curve)((IVGApplication)app).CreateCurve(corelDoc);
+                Curve curve = app.CreateCurve(corelDoc);
                 SubPath subPath = curve.CreateSubPath(cx / 96, pageHeight - cy / 96);
-                ((IVGSubPath)subPath).AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
+                subPath.AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
 
                 subPath.Closed = false;
 
@@ -660,7 +660,7 @@ namespace WelleNex
 
                 long type = scalDll.KSSLGRMBRP(scalLibPtr, r, index++, ref cx, ref cy);
 
-                Curve curve = (Curve)((IVGApplication)app).CreateCurve(corelDoc);
+                Curve curve = app.CreateCurve(corelDoc);
                 SubPath subPath = curve.CreateSubPath(cx / 96, pageHeight - cy / 96);
 
                 numPts--;
@@ -670,7 +670,7 @@ namespace WelleNex
 
                     if (type != 2)
                     {
-                        ((IVGSubPath)subPath).AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
+                        subPath.AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
 
                         numPts--;
 
@@ -688,7 +688,7 @@ namespace WelleNex
                         type = scalDll.KSSLGRMBRP(scalLibPtr, r, index++, ref cx1, ref cy1);
                         type = scalDll.KSSLGRMBRP(scalLibPtr, r, index++, ref cx, ref cy);
 
-                        ((IVGSubPath)subPath).AppendCurveSegment2(cx / 96, pageHeight - cy / 96, px1 / 96, pageHeight - py1 / 96, cx1 / 96, pageHeight - cy1 / 96, false);
+                        subPath.AppendCurveSegment2(cx / 96, pageHeight - cy / 96, px1 / 96, pageHeight - py1 / 96, cx1 / 96, pageHeight - cy1 / 96, false);
 
                         numPts -= 3;
                     }
@@ -735,9 +735,9 @@ namespace WelleNex
                 long start = scalDll.KSSLGRMXSMP(scalLibPtr, ix, ref cx, ref cy);
                 if (start > 0)
                 {
-                    Curve curve = (Curve)((IVGApplication)app).CreateCurve(corelDoc);
+                    Curve curve = app.CreateCurve(corelDoc);
                     SubPath subPath = curve.CreateSubPath(cx / 96, pageHeight - cy / 96);
-                    ((IVGSubPath)subPath).AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
+                    subPath.AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
 
                     subPath.Closed = false;
 
@@ -771,7 +771,7 @@ namespace WelleNex
 
                     long type = scalDll.KSSLGRMSGXP(scalLibPtr, ix, r, index++, ref cx, ref cy);
 
-                    Curve curve = (Curve)((IVGApplication)app).CreateCurve(corelDoc);
+                    Curve curve = app.CreateCurve(corelDoc);
                     SubPath subPath = curve.CreateSubPath(cx / 96, pageHeight - cy / 96);
 
                     numPts--;
@@ -781,7 +781,7 @@ namespace WelleNex
 
                         if (type != 2)
                         {
-                            ((IVGSubPath)subPath).AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
+                            subPath.AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
 
                             numPts--;
 
@@ -799,7 +799,7 @@ namespace WelleNex
                             type = scalDll.KSSLGRMSGXP(scalLibPtr, ix, r, index++, ref cx1, ref cy1);
                             type = scalDll.KSSLGRMSGXP(scalLibPtr, ix, r, index++, ref cx, ref cy);
 
-                            ((IVGSubPath)subPath).AppendCurveSegment2(cx / 96, pageHeight - cy / 96, px1 / 96, pageHeight - py1 / 96, cx1 / 96, pageHeight - cy1 / 96, false);
+                            subPath.AppendCurveSegment2(cx / 96, pageHeight - cy / 96, px1 / 96, pageHeight - py1 / 96, cx1 / 96, pageHeight - cy1 / 96, false);
 
                             numPts -= 3;
                         }
@@ -847,9 +847,9 @@ namespace WelleNex
                 long start = scalDll.KSSLGRMYSMP(scalLibPtr, iy, ref cx, ref cy);
                 if (start > 0)
                 {
-                    Curve curve = (Curve)((IVGApplication)app).CreateCurve(corelDoc);
+                    Curve curve = app.CreateCurve(corelDoc);
                     SubPath subPath = curve.CreateSubPath(cx / 96, pageHeight - cy / 96);
-                    ((IVGSubPath)subPath).AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
+                    subPath.AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
 
                     subPath.Closed = false;
 
@@ -882,7 +882,7 @@ namespace WelleNex
 
                     long type = scalDll.KSSLGRMSGYP(scalLibPtr, iy, r, index++, ref cx, ref cy);
 
-                    Curve curve = (Curve)((IVGApplication)app).CreateCurve(corelDoc);
+                    Curve curve = app.CreateCurve(corelDoc);
                     SubPath subPath = curve.CreateSubPath(cx / 96, pageHeight - cy / 96);
 
                     numPts--;
@@ -892,7 +892,7 @@ namespace WelleNex
 
                         if (type != 2)
                         {
-                            ((IVGSubPath)subPath).AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
+                            subPath.AppendLineSegment(cx / 96, pageHeight - cy / 96, false);
 
                             numPts--;
 
@@ -910,7 +910,7 @@ namespace WelleNex
                             type = scalDll.KSSLGRMSGYP(scalLibPtr, iy, r, index++, ref cx1, ref cy1);
                             type = scalDll.KSSLGRMSGYP(scalLibPtr, iy, r, index++, ref cx, ref cy);
 
-                            ((IVGSubPath)subPath).AppendCurveSegment2(cx / 96, pageHeight - cy / 96, px1 / 96, pageHeight - py1 / 96, cx1 / 96, pageHeight - cy1 / 96, false);
+                            subPath.AppendCurveSegment2(cx / 96, pageHeight - cy / 96, px1 / 96, pageHeight - py1 / 96, cx1 / 96, pageHeight - cy1 / 96, false);
 
                             numPts -= 3;
                         }
@@ -1249,7 +1249,7 @@ namespace WelleNex
 
 		path = path + string.Format("corel{0}.png", m_BitmapCounter);
 
-		ExportFilter exportFilterPNG = ((IVGBitmap)convertedBitmap.Bitmap).SaveAs(path, cdrFilter.cdrPNG, cdrCompressionType.cdrCompressionNone);
+		ExportFilter exportFilterPNG = convertedBitmap.Bitmap.SaveAs(path, cdrFilter.cdrPNG, cdrCompressionType.cdrCompressionNone);
 		exportFilterPNG.Finish();
 
 		ResourceItem.Transform transform;

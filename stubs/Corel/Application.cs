@@ -5,12 +5,7 @@ using System.Collections.Generic;
 
 namespace Corel.Interop.VGCore
 {
-    public interface IVGApplication
-    {
-        Curve CreateCurve(Document Document);
-    }
-
-    public class Application : IVGApplication
+    public class Application
     {
         public Document ActiveDocument { get; private set; }
         public Page ActivePage { get { return ActiveDocument == null ? null : ActiveDocument.ActivePage; } }

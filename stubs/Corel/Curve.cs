@@ -56,14 +56,7 @@ namespace Corel.Interop.VGCore
         }
     }
 
-    public interface IVGSubPath
-    {
-        Segment AppendLineSegment(double x, double y, bool AppendAtBeginning = false);
-        Segment AppendCurveSegment2(double x, double y, double StartingControlPointX, double StartingControlPointY,
-            double EndingControlPointX, double EndingControlPointY, bool AppendAtBeginning = false);
-    }
-
-    public class SubPath : IVGSubPath
+    public class SubPath
     {
         private readonly Curve m_Curve;
         internal readonly List<Segment> SegmentList = new List<Segment>();

@@ -8,12 +8,7 @@ using System.Text;
 
 namespace Corel.Interop.VGCore
 {
-    public interface IVGDocument
-    {
-        ExportFilter ExportEx(string FileName, cdrFilter Filter, cdrExportRange Range, StructExportOptions Options, StructPaletteOptions PaletteOptions);
-    }
-
-    public class Document : IVGDocument
+    public class Document
     {
         private static int s_Count;
 

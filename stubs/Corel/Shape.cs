@@ -29,7 +29,7 @@ namespace Corel.Interop.VGCore
         public Curve Curve { get; private set; }
         public Curve DisplayCurve { get { return Curve; } }
         public ItemList<Shape> Shapes { get { return new ItemList<Shape>(new List<Shape>()); } }
-        public IVGBitmap Bitmap { get { return Curve == null ? new Bitmap() : null; } }
+        public Bitmap Bitmap { get { return Curve == null ? new Bitmap() : null; } }
 
         public TransformationMatrix TransformationMatrix
         {
@@ -121,13 +121,8 @@ namespace Corel.Interop.VGCore
         public double d11, d12, d21, d22, TranslationX, TranslationY;
     }
 
-    public interface IVGBitmap
-    {
-        ExportFilter SaveAs(string FileName, cdrFilter Filter, cdrCompressionType Compression);
-    }
-
     // the stand-in keeps no pixels: SaveAs writes a blank 1x1 grey PNG in their place
-    public class Bitmap : IVGBitmap
+    public class Bitmap
     {
         private static readonly byte[] s_BlankPng = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAAAAAA6fptVAAAACklEQVR4nGP4DwABAQEAG7buVgAAAABJRU5ErkJggg==");

@@ -27,8 +27,8 @@ namespace WelleNex.Tests
         // a bitmap shape over the box (x, y up from the bottom, w, h), made as a host makes one
         public static Shape AddBitmap(Application app, Layer layer, double x, double y, double w, double h)
         {
-            Curve curve = ((IVGApplication)app).CreateCurve(app.ActiveDocument);
-            ((IVGSubPath)curve.CreateSubPath(x, y)).AppendLineSegment(x + w, y + h);
+            Curve curve = app.CreateCurve(app.ActiveDocument);
+            curve.CreateSubPath(x, y).AppendLineSegment(x + w, y + h);
             // ConvertToBitmapEx takes cdrImageType, an embedded interop type that the tests can't name
             MethodInfo convert = typeof(Shape).GetMethod("ConvertToBitmapEx");
             object grayscale = Enum.ToObject(convert.GetParameters()[0].ParameterType, 2);
