@@ -390,9 +390,6 @@ namespace WelleNex
 
         private IntPtr WndProcHook(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
         {
-            int kSCAL_STATICLIB_NOTIFICATION_EVENT_CUSTOM_ID = DockerUI.kSCAL_STATICLIB_NOTIFICATION_EVENT_CUSTOM_ID;
-            int kSCAL_STATICLIB_NOTIFICATION_EVENT_CUTTERCHANGE_ID = DockerUI.kSCAL_STATICLIB_NOTIFICATION_EVENT_CUTTERCHANGE_ID;
-
             int myUniqueMessage_from_app = (int)m_RegisterMessageFromApp;
             int myUniqueMessage_from_bridge = (int)m_RegisterMessageFromBridge;
             int myUniqueMessage_from_plugin_ai = (int)m_RegisterMessageFromPluginAi;

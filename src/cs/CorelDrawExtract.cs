@@ -147,8 +147,6 @@ namespace WelleNex
 
 	public void ExtractShape(SCALDLL scalDll, System.IntPtr scalLibPtr, SubPaths subPaths)
 	{
-		int pathCount = subPaths.Count;
-
 			foreach (SubPath subPath in subPaths)
 			{
 			}
@@ -171,7 +169,6 @@ namespace WelleNex
 			return false;
 		}
 
-		double pageWidth = corelPage.SizeWidth;
 		double pageHeight = corelPage.SizeHeight;
 
 		Corel.Interop.VGCore.Layer newLayer = corelPage.CreateLayer("SCAL");
@@ -198,7 +195,6 @@ namespace WelleNex
 			if (tempObject == CDE_DRAWTEMPOBJ.kDRAWTEMPOBJ_START_OBJECT_PATHS)
 			{
 				System.Text.StringBuilder strBuilder = new System.Text.StringBuilder(128);
-				strBuilder.ToString();
 
 				scalDll.KSSLLDRWTOGN(scalLibPtr, strBuilder);
 				newLayer.Name = strBuilder.ToString();
@@ -313,7 +309,6 @@ namespace WelleNex
 			return false;
 		}
 
-		double pageWidth = corelPage.SizeWidth;
 		double pageHeight = corelPage.SizeHeight;
 
 
@@ -963,7 +958,6 @@ namespace WelleNex
 		}
 
 		int subPathCount  = c.SubPaths.Count;
-		int segmentCount  = c.Segments.Count;
 
 		bool hasComplexPath = false;
 
@@ -1121,7 +1115,6 @@ namespace WelleNex
 
 
 		double cx = 0.0, cy = 0.0, cx1 = 0.0, cy1 = 0.0, cx2 = 0.0, cy2 = 0.0;
-		int  numSegments = 0;
 
 		int	subPathId;
 
@@ -1176,8 +1169,6 @@ namespace WelleNex
 
 				scalDll.KSSLMPZ(scalLibPtr, cx1, cy1, cx2, cy2, cx, cy);
 			}
-
-			numSegments++;
 		}
 
 		if (m_SCALDebugLog != null)
@@ -1366,14 +1357,10 @@ namespace WelleNex
 			return false;
 		}
 
-		int extraSpecialLayers = corelPage.AllLayers.Count;
-
 		foreach (Corel.Interop.VGCore.Layer layer in corelPage.AllLayers)
 		{
 			if (!layer.IsSpecialLayer && !layer.Name.Equals("SCAL.REGMARKS"))
 			{
-				int shapesCount = layer.Shapes.Count;
-
 				foreach (Corel.Interop.VGCore.Shape shape in layer.Shapes)
 				{
 					if (m_bCorelHasShapeVisibleProperty)
@@ -1419,14 +1406,10 @@ namespace WelleNex
 			return false;
 		}
 
-		int extraSpecialLayers = corelPage.AllLayers.Count;
-
 		foreach (Corel.Interop.VGCore.Layer layer in corelPage.AllLayers)
 		{
 			if (!layer.IsSpecialLayer && !layer.Name.Equals("SCAL.REGMARKS"))
 			{
-				int shapesCount = layer.Shapes.Count;
-
 				foreach (Corel.Interop.VGCore.Shape shape in layer.Shapes)
 				{
 					if (m_bCorelHasShapeVisibleProperty == false)
@@ -1541,16 +1524,8 @@ namespace WelleNex
 			return false;
 		}
 
-
-		double tmp_pageWidth, tmp_pageHeight;
-
-		tmp_pageWidth = corelPage.SizeWidth;
-		tmp_pageHeight = corelPage.SizeHeight;
-
-		m_PageWidth = tmp_pageWidth;
-		m_PageHeight = tmp_pageHeight;
-
-		int extraSpecialLayers = corelPage.AllLayers.Count;
+		m_PageWidth = corelPage.SizeWidth;
+		m_PageHeight = corelPage.SizeHeight;
 
 		int numShapes = 0;	
 
@@ -1576,8 +1551,6 @@ namespace WelleNex
 					grp_layer = true;
 					scalDll.KSSLBGR(scalLibPtr, layer.Name); 
 				}
-
-				int shapesCount = layer.Shapes.Count;
 
 				foreach (Corel.Interop.VGCore.Shape shape in layer.Shapes)
 				{
@@ -1661,10 +1634,6 @@ namespace WelleNex
 			return false;
 		}
 
-
-		double pageWidth = corelPage.SizeWidth;
-		double pageHeight = corelPage.SizeHeight;
-
 		scalDll.KSSLLWLD(scalLibPtr);
 
 		if (scalPrefs.m_WeldOption == SCALPrefs.WELD_OPTIONS.kWELD_DELETE)
@@ -1708,8 +1677,6 @@ namespace WelleNex
         m_PageWidth = pageWidth;
         m_PageHeight = pageHeight;
 
-        int extraSpecialLayers = corelPage.AllLayers.Count;
-
         int numShapes = 0;
 
         ShapeRange shapeRange = new ShapeRange();
@@ -1720,8 +1687,6 @@ namespace WelleNex
             {
                 if (!layer.Name.Equals("SCAL.REGMARKS"))
                 {
-                    int shapesCount = layer.Shapes.Count;
-
                     foreach (Corel.Interop.VGCore.Shape shape in layer.Shapes)
                     {
 
