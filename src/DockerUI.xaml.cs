@@ -273,7 +273,7 @@ namespace WelleNex
                 m_ScalLibPtr = m_ScalDll.KSSLCP(m_call, m_scal, hInst0, hInst1);
             }
 
-            if (m_ScalLibPtr.ToInt64() != 0)
+            if (m_ScalLibPtr != IntPtr.Zero)
             {
                 long verMajor = m_ScalDll.KSSLVVV(m_ScalLibPtr);
                 long verMinor = m_ScalDll.KSSLVV(m_ScalLibPtr);
@@ -832,7 +832,7 @@ namespace WelleNex
             var handle = FindWindow( null, "GreatCut-S Bridge: " );
             if ( handle != IntPtr.Zero)
             {
-                PostMessage( handle, m_RegisterMessageFromPluginCorel, (IntPtr)commandId, (IntPtr)0);
+                PostMessage( handle, m_RegisterMessageFromPluginCorel, (IntPtr)commandId, IntPtr.Zero);
             }
         }
     }
