@@ -1302,7 +1302,7 @@ namespace WelleNex
 		}
 		else if (shape.Type == cdrShapeType.cdrGroupShape)
 		{
-			int numPtsInSubShapes = 0;
+			int numSubShapes = 0;
 			bool subGrp = false;
 
 			if (!shape.Name.Equals("SCAL.REGMARKS"))
@@ -1315,7 +1315,7 @@ namespace WelleNex
 			foreach (Corel.Interop.VGCore.Shape subShape in shape.Shapes)
 			{
 				if (ExtractShapeCurves(scalDll, scalLibPtr, subShape, makepathflag))
-					numPtsInSubShapes++;
+					numSubShapes++;
 			}
 
 			if (subGrp)
@@ -1323,7 +1323,7 @@ namespace WelleNex
 				scalDll.KSSLEGR(scalLibPtr);
 			}
 
-			return (numPtsInSubShapes > 0);
+			return (numSubShapes > 0);
 
 		}
 		else if (shape.Type == cdrShapeType.cdrEllipseShape
@@ -1701,12 +1701,12 @@ namespace WelleNex
         }
 
 
-        int numShapesSelected = shapeRange.Count;
+        int numShapesToWeld = shapeRange.Count;
 
-        if (numShapesSelected > 1)
+        if (numShapesToWeld > 1)
         {
 			Shape weldedShape = shapeRange[2].Weld(shapeRange[1], true, true);
-            for (int xi = 3; xi <= numShapesSelected; xi++)
+            for (int xi = 3; xi <= numShapesToWeld; xi++)
             {
                 System.Windows.MessageBox.Show("Weld" + xi);
                 weldedShape = shapeRange[xi].Weld(weldedShape, true, false);
